@@ -9,6 +9,7 @@ public class NotificationManager : MonoBehaviour
     void Start()
     {
         AndroidNotificationManager.Instance.OnNotificationIdLoaded += OnNotificationIdLoaded;
+        AndroidNotificationManager.Instance.LoadLaunchNotificationId();
         EventManager.OnEndlessStatusChanged += OnEndlessStatusChanged;
     }
 

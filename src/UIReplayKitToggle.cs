@@ -26,6 +26,9 @@ public class UIReplayKitToggle : MonoBehaviour
         EventManager.OnLevelStatusChanged += new EventManager.LevelStatusChange(OnLevelStatusChanged);
         EventManager.OnPlayerStatusChanged += new EventManager.PlayerStatusChange(OnPlayerStatusChanged);
         EventManager.OnEndlessStatusChanged += new EventManager.EndlessStatusChange(OnEndlessStatusChanged);
+        ISN_ReplayKit.ActionRecordStoped += HandleActionRecordStoped;
+        ISN_ReplayKit.ActionRecordDiscard += HandleActionRecordDiscard;
+        ISN_ReplayKit.ActionShareDialogFinished += HandleActionShareDialogFinished;
 
         // Parks the record control at y 50 and hides it until a level start slides it in.
         m_recordRect.anchoredPosition = new Vector3(0, 50, 0);
