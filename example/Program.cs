@@ -100,6 +100,8 @@ public class Scene
         {
             ui.m_gifDisabledPanel = new GameObject("Gif Disabled Panel");
             ui.m_gifDisableMsg = new GameObject("Gif Disabled Message");
+            ui.m_gifDisabledPanel.SetActive(false);
+            ui.m_gifDisableMsg.SetActive(false);
         });
         gifPreviewPanel = Ui<UIGifPreviewPanel>(ui => ui.m_previewObj = GifPreview.Inst.gameObject);
     }

@@ -40,8 +40,6 @@ public class JobTests
         PermissionsManager.Instance.Answer(true);
     }
 
-    static void EndlessComplete() => SetEndlessStatus(EndlessEventType.Endless, EndlessEventStatus.Complete);
-
     [Fact]
     public void GifRecordingNeedsPermissionCapturesUntilPauseAndFlushHidesPreview()
     {
@@ -76,8 +74,9 @@ public class JobTests
         Action<int, float> progress = (id, percent) => calls.Add("" + percent);
         Action pre = () => calls.Add("pre");
         MomentsRecorder.SaveRecording("one", saved, progress, pre);
+        Frames(1);
         MomentsRecorder.SaveRecording("two", saved, progress, pre);
-        Frames(5);
+        Frames(4);
         Assert.Equal(new[] { "pre", "0.5", "1", "1 one.gif 2" }, calls);
         calls.Clear();
         MomentsRecorder.SaveRecording("three", saved);
@@ -93,16 +92,18 @@ public class JobTests
     public void ReminderOptInAsksOnceAfterFifteenDailyDeaths()
     {
         New();
-        for (int i = 0; i < 15; i++) StatManager.Inst.CountDeath();
-        EndlessComplete();
+        void DeathsThenComplete(int deaths)
+        {
+            for (int i = 0; i < deaths; i++) StatManager.Inst.CountDeath();
+            SetEndlessStatus(EndlessEventType.Endless, EndlessEventStatus.Complete);
+        }
+        DeathsThenComplete(15);
         Assert.Null(AndroidDialog.Shown);
-        StatManager.Inst.CountDeath();
-        EndlessComplete();
+        DeathsThenComplete(1);
         Assert.Equal("New daily seed: Would you like a reminder when a new daily seed is out?", AndroidDialog.Shown.title + ": " + AndroidDialog.Shown.message);
         AndroidDialog.Shown.Press(AndroidDialogResult.YES);
         Assert.Equal(1, PlayerPrefs.GetInt("push.accepted"));
-        StatManager.Inst.CountDeath();
-        EndlessComplete();
+        DeathsThenComplete(15);
         Assert.Null(AndroidDialog.Shown);
     }
 
@@ -116,7 +117,7 @@ public class JobTests
         PlayerPrefs.SetInt("push.accepted", 1);
         Engine.Focus(false);
         Engine.Focus(false);
-        Assert.InRange(GameManager.Inst.TimeUntilReset().TotalSeconds - Assert.Single(pending).seconds, 0, 2);
+        Assert.InRange((DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds - Assert.Single(pending).seconds, 0, 2);
         Engine.Focus(true);
         Assert.Empty(pending);
         Assert.Contains("app_open, from the app", log.ToString());
@@ -188,6 +189,8 @@ public class JobTests
             float Y(Action step) { step(); Frames(4); return kit.m_recordRect.anchoredPosition.y; }
             Assert.Equal(ios ? -70 : 0, Y(() => SetLevelStatus(LevelEvent.Start)));
             Assert.Equal(ios, kit.m_toggle.isOn && kit.m_recordObj.activeSelf);
+            CaptureManager.Inst.StopRecording();
+            Assert.False(kit.m_toggle.isOn);
             Assert.Equal(0, Y(() => SetPlayerStatus(PlayerEvent.start)));
             Y(() => SetLevelStatus(LevelEvent.Start));
             Assert.Equal(0, Y(() => SetLevelStatus(LevelEvent.Quit)));
@@ -205,14 +208,19 @@ public class JobTests
         UIManager.Inst.ShowPage(UIManager.MenuType.GameOver);
         kit.m_toggle.isOn = false;
         kit.OnClick_Record();
-        Assert.Equal("200 -70", At(1));
-        Assert.Equal("200 -160", At(2));
+        Assert.Equal("200 -70", At(2));
+        Assert.Equal("200 -160", At(1));
         SetLevelStatus(LevelEvent.Complete);
-        Assert.Equal("200 -160", At(2));
-        Assert.Equal("0 -160", At(2));
+        Assert.Equal("200 -160", At(3));
+        Assert.Equal("0 -160", At(1));
         kit.OnClick_PlayRecording();
         Assert.Contains("share sheet shown", log.ToString());
         ISN_ReplayKit.Instance.CloseShareDialog();
+        Assert.Equal("200 -70", At(1));
+        SetLevelStatus(LevelEvent.Complete);
+        Assert.Equal("0 -70", At(4));
+        kit.m_toggle.isOn = true;
+        kit.OnClick_Record();
         Assert.Equal("200 -70", At(1));
     }
 }
