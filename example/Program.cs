@@ -37,6 +37,7 @@ if (ios)
     Step("preview played", kit.OnClick_PlayRecording);
     Step("share sheet closed", ISN_ReplayKit.Instance.CloseShareDialog, 0.5f);
     Step("level quit", () => SetLevelStatus(LevelEvent.Quit), 0.5f);
+    Step("level reset", () => SetLevelStatus(LevelEvent.Reset), 0.5f);
     return;
 }
 Step("GIF panel clicked", gif.OnClick);

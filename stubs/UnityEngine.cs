@@ -126,7 +126,7 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours() =>
             objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
 
-        /// <summary>One frame of the given length: Start where due, Update, then the coroutines.</summary>
+        // A frame: Start where due, Update, then the coroutines.
         public static void Frame(float seconds)
         {
             Time.deltaTime = seconds;
