@@ -72,17 +72,15 @@ public class MomentsRecorder : MonoSingleton<MomentsRecorder>
     public static void SaveRecording(string filename, Action<int, string> onFileSaveComplete = null, Action<int, float> onFileSaveProgressUpdated = null,
                                         Action onPreprocessComplete = null)
     {
-        // Setup callbacks, dat, right?:
-        Instance.fileSavedCallback = onFileSaveComplete;
-        Instance.fileSaveProgressCallback = onFileSaveProgressUpdated;
-        Instance.preprocessingCompleteCallback = onPreprocessComplete;
-
-        // Callbacks are replaced before the guards below, so a call rejected here still redirects
-        // the callbacks of the save already running.
         if (Instance.recorder.State == RecorderState.PreProcessing) { return; }
 
         // Only one save at a time; the flag is cleared in OnFileSaved or AbortSave.
         if (Instance.isSaving) { return; }
+
+        // Setup callbacks, dat, right?:
+        Instance.fileSavedCallback = onFileSaveComplete;
+        Instance.fileSaveProgressCallback = onFileSaveProgressUpdated;
+        Instance.preprocessingCompleteCallback = onPreprocessComplete;
 
         Instance.isSaving = true;
 

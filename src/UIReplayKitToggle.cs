@@ -35,6 +35,16 @@ public class UIReplayKitToggle : MonoBehaviour
         m_recordObj.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        EventManager.OnLevelStatusChanged -= OnLevelStatusChanged;
+        EventManager.OnPlayerStatusChanged -= OnPlayerStatusChanged;
+        EventManager.OnEndlessStatusChanged -= OnEndlessStatusChanged;
+        ISN_ReplayKit.ActionRecordStoped -= HandleActionRecordStoped;
+        ISN_ReplayKit.ActionRecordDiscard -= HandleActionRecordDiscard;
+        ISN_ReplayKit.ActionShareDialogFinished -= HandleActionShareDialogFinished;
+    }
+
     private void OnPlayerStatusChanged(EventManager.PlayerEvent newEvent)
     {
         // The record control slides away as soon as the player starts moving.

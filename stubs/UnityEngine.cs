@@ -146,7 +146,7 @@ namespace UnityEngine
 
         public static void Clear()
         {
-            foreach (GameObject o in objects) { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }
+            foreach (GameObject o in objects) { o.destroyed = true; o.components.ForEach(c => { Call(c, "OnDestroy"); c.destroyed = true; }); }
             objects.Clear();
             routines.Clear();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static EventManager;
@@ -18,10 +17,6 @@ public class JobTests
         Engine.Clear();
         PlayerPrefs.DeleteAll();
         AndroidDialog.Shown = null;
-        // Static events outlive a cleared scene: drop the old scene's subscribers.
-        foreach (Type type in new[] { typeof(EventManager), typeof(PermissionsManager), typeof(ISN_ReplayKit) })
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
         Console.SetOut(log);
         device?.Invoke();
         var scene = new Scene(ios);
@@ -195,6 +190,10 @@ public class JobTests
             Y(() => SetLevelStatus(LevelEvent.Start));
             Assert.Equal(0, Y(() => SetLevelStatus(LevelEvent.Quit)));
         }
+        var gone = New(ios: true).replayKit;
+        New(ios: true);
+        SetLevelStatus(LevelEvent.Start);
+        Assert.False(gone.m_recordObj.activeSelf);
     }
 
     [Fact]
