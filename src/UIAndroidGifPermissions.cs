@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,9 +40,9 @@ public class UIAndroidGifPermissions : MonoBehaviour
 
 	public void ShowPermissionDialog()
 	{
-		string translation = LanguageManager.Inst.GetTranslation("ID_PermissionTitle");
-		string translation2 = LanguageManager.Inst.GetTranslation("ID_PermissionMsg");
-		AndroidMessage androidMessage = AndroidMessage.Create(translation, "One More Jump " + translation2);
+		string title = LanguageManager.Inst.GetTranslation("ID_PermissionTitle");
+		string message = LanguageManager.Inst.GetTranslation("ID_PermissionMsg");
+		AndroidMessage androidMessage = AndroidMessage.Create(title, "One More Jump " + message);
 		androidMessage.ActionComplete += this.onPermissionWarningClose;
 	}
 
@@ -63,24 +62,20 @@ public class UIAndroidGifPermissions : MonoBehaviour
 		// Unsubscribes first so each dialog flow handles exactly one result; the event is static
 		// and would otherwise keep this panel subscribed.
 		PermissionsManager.ActionPermissionsRequestCompleted -= this.HandleActionPermissionsRequestCompleted;
-		using (Dictionary<AN_ManifestPermission, AN_PermissionState>.Enumerator enumerator = res.RequestedPermissionsState.GetEnumerator())
+		foreach (KeyValuePair<AN_ManifestPermission, AN_PermissionState> permission in res.RequestedPermissionsState)
 		{
-			while (enumerator.MoveNext())
+			if (permission.Key == AN_ManifestPermission.WRITE_EXTERNAL_STORAGE)
 			{
-				if (enumerator.Current.Key == AN_ManifestPermission.WRITE_EXTERNAL_STORAGE)
+				if (AN_PermissionState.Granted == permission.Value)
 				{
-					AN_PermissionState value = enumerator.Current.Value;
-					if (AN_PermissionState.Granted == value)
-					{
-						CaptureManager.Inst.RecordGifInEndless(true);
-						this.m_gifDisableMsg.SetActive(false);
-					}
-					else
-					{
-						// Any state other than Granted turns recording off, and the disabled
-						// message stays visible.
-						CaptureManager.Inst.RecordGifInEndless(false);
-					}
+					CaptureManager.Inst.RecordGifInEndless(true);
+					this.m_gifDisableMsg.SetActive(false);
+				}
+				else
+				{
+					// Any state other than Granted turns recording off, and the disabled
+					// message stays visible.
+					CaptureManager.Inst.RecordGifInEndless(false);
 				}
 			}
 		}
