@@ -23,9 +23,9 @@ public class UIReplayKitToggle : MonoBehaviour
 
         // Handlers are subscribed only where ReplayKit is usable; on other devices none of the
         // events below move these controls.
-        EventManager.OnLevelStatusChanged += new EventManager.LevelStatusChange(OnLevelStatusChanged);
-        EventManager.OnPlayerStatusChanged += new EventManager.PlayerStatusChange(OnPlayerStatusChanged);
-        EventManager.OnEndlessStatusChanged += new EventManager.EndlessStatusChange(OnEndlessStatusChanged);
+        EventManager.OnLevelStatusChanged += OnLevelStatusChanged;
+        EventManager.OnPlayerStatusChanged += OnPlayerStatusChanged;
+        EventManager.OnEndlessStatusChanged += OnEndlessStatusChanged;
         ISN_ReplayKit.ActionRecordStoped += HandleActionRecordStoped;
         ISN_ReplayKit.ActionRecordDiscard += HandleActionRecordDiscard;
         ISN_ReplayKit.ActionShareDialogFinished += HandleActionShareDialogFinished;
