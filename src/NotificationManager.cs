@@ -96,7 +96,7 @@ public class NotificationManager : MonoBehaviour
         string ltitle = LanguageManager.Inst.GetTranslation("ID_PushSeedTitle");
         string lmessage = LanguageManager.Inst.GetTranslation("ID_PushSeedAlert");
 
-        int notificationId = AndroidNotificationManager.Instance.ScheduleLocalNotification(ltitle, lmessage, (int)time, new Color32(18, 85, 115, 255));
+        AndroidNotificationManager.Instance.ScheduleLocalNotification(ltitle, lmessage, (int)time, new Color32(18, 85, 115, 255));
     }
 
     
